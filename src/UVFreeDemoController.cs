@@ -168,6 +168,8 @@ public class UVFreeDemoController : MonoBehaviour
         RefreshGUI();
         RefreshMaterial();
         RefreshTerrain();
+        UpdateReflectionProbes();
+        UpdateGround();
     }
 
     void UpdateLightPosition()
@@ -315,8 +317,7 @@ public class UVFreeDemoController : MonoBehaviour
 
     void RefreshMaterial() 
     {
-        // Materials are set up only in mesh mode; UpdateReflectionProbes and UpdateGround run at
-        // the end of this method, so probes and ground are also updated only in mesh mode.
+        // Materials are set up only in mesh mode.
         if (shaderType == ShaderType.Terrain)
             return;
 
@@ -542,9 +543,6 @@ public class UVFreeDemoController : MonoBehaviour
             meshModels[i].sharedMaterial = mat;
             meshModels[i].gameObject.SetActive(i == currentMeshModelIndex);
         }
-
-        UpdateReflectionProbes();
-        UpdateGround();
     }
 
     void SetKeyword(Material m, string keyword, bool value) 
