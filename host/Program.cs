@@ -102,7 +102,7 @@ public static class Program
 
         output.WriteLine("{0}, probes {1}; {2}, ground {3}", demo.reflectionProbeButtonText.text, ShownOrHidden(demo.reflectionProbes[0].gameObject),
             demo.groundToggleButtonText.text, ShownOrHidden(demo.ground));
-        output.WriteLine("zoom slider {0:0.###}, fog slider {1:0.###}, fog density {2:0.###}; canvas {3}; time scale {4}",
+        output.WriteLine("zoom slider {0:0.###;-0.###;0}, fog slider {1:0.###}, fog density {2:0.###}; canvas {3}; time scale {4}",
             demo.zoomSlider.value, demo.fogSlider.value, RenderSettings.fogDensity, ShownOrHidden(demo.mainCanvas.gameObject), Time.timeScale);
         output.WriteLine("lanterns at {0}", List(demo.lanterns.Select(l => l.position.ToString())));
     }
