@@ -35,7 +35,7 @@ namespace UnityEngine
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             float distance = Distance(current, target);
-            if (distance <= maxDistanceDelta || distance == 0f)
+            if (distance <= maxDistanceDelta)
                 return target;
             return current + (target - current) * (maxDistanceDelta / distance);
         }
