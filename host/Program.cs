@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -18,7 +17,7 @@ public static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         UVFreeDemoController demo = DemoScene.Load();
         demo.SendMessage("Start");
-        Show(demo, Console.Out);
+        Show(demo);
 
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
@@ -27,7 +26,7 @@ public static class Program
             if (words.Length == 0)
                 continue;
             if (Apply(demo, words))
-                Show(demo, Console.Out);
+                Show(demo);
             else
                 Console.WriteLine("unknown command or method: " + line.Trim());
         }
@@ -85,26 +84,26 @@ public static class Program
         }
     }
 
-    static void Show(UVFreeDemoController demo, TextWriter output)
+    static void Show(UVFreeDemoController demo)
     {
         Camera camera = demo.meshCamera.gameObject.activeSelf ? demo.meshCamera : demo.terrainCamera;
-        output.WriteLine("mode {0}, camera {1} at {2}; light at {3}", demo.shaderType, camera.name, camera.transform.position, demo.lightTransform.position);
+        Console.WriteLine("mode {0}, camera {1} at {2}; light at {3}", demo.shaderType, camera.name, camera.transform.position, demo.lightTransform.position);
 
         LabelButtonGroupController[] rows = { demo.uiShaderType, demo.uiShader, demo.uiTriplanarSpace, demo.uiMainTexture, demo.uiTopTexture, demo.uiBottomTexture, demo.uiModel };
-        output.WriteLine("rows: {0}; hidden: {1}", List(rows.Where(r => r.gameObject.activeSelf).Select(r => r.labelText)), List(rows.Where(r => !r.gameObject.activeSelf).Select(r => r.name)));
-        output.WriteLine("chosen: shader type {0}, triplanar space {1}; model {2}; terrain {3}",
+        Console.WriteLine("rows: {0}; hidden: {1}", List(rows.Where(r => r.gameObject.activeSelf).Select(r => r.labelText)), List(rows.Where(r => !r.gameObject.activeSelf).Select(r => r.name)));
+        Console.WriteLine("chosen: shader type {0}, triplanar space {1}; model {2}; terrain {3}",
             Chosen(demo.uiShaderType), Chosen(demo.uiTriplanarSpace), List(Shown(demo.meshModels)), List(Shown(demo.terrains)));
 
         Material m = demo.meshMaterials[demo.currentMeshMaterialIndex];
-        output.WriteLine("material {0}: _MainTex {1}, _TopMainTex {2}, _BottomMainTex {3}, _Color {4}, _TopMultiplier {5:0.##}, _BottomMultiplier {6:0.##}, _EmissionColor {7}, _UVFREE_LOCAL {8}",
+        Console.WriteLine("material {0}: _MainTex {1}, _TopMainTex {2}, _BottomMainTex {3}, _Color {4}, _TopMultiplier {5:0.##}, _BottomMultiplier {6:0.##}, _EmissionColor {7}, _UVFREE_LOCAL {8}",
             m.name, m.GetTexture("_MainTex")?.name, m.GetTexture("_TopMainTex")?.name, m.GetTexture("_BottomMainTex")?.name, m.GetColor("_Color"),
             m.GetFloat("_TopMultiplier"), m.GetFloat("_BottomMultiplier"), m.GetColor("_EmissionColor"), m.IsKeywordEnabled("_UVFREE_LOCAL") ? "on" : "off");
 
-        output.WriteLine("{0}, probes {1}; {2}, ground {3}", demo.reflectionProbeButtonText.text, ShownOrHidden(demo.reflectionProbes[0].gameObject),
+        Console.WriteLine("{0}, probes {1}; {2}, ground {3}", demo.reflectionProbeButtonText.text, ShownOrHidden(demo.reflectionProbes[0].gameObject),
             demo.groundToggleButtonText.text, ShownOrHidden(demo.ground));
-        output.WriteLine("zoom slider {0:0.###;-0.###;0}, fog slider {1:0.###}, fog density {2:0.###}; canvas {3}; time scale {4}",
+        Console.WriteLine("zoom slider {0:0.###;-0.###;0}, fog slider {1:0.###}, fog density {2:0.###}; canvas {3}; time scale {4}",
             demo.zoomSlider.value, demo.fogSlider.value, RenderSettings.fogDensity, ShownOrHidden(demo.mainCanvas.gameObject), Time.timeScale);
-        output.WriteLine("lanterns at {0}", List(demo.lanterns.Select(l => l.position.ToString())));
+        Console.WriteLine("lanterns at {0}", List(demo.lanterns.Select(l => l.position.ToString())));
     }
 
     static string Chosen(LabelButtonGroupController group)

@@ -95,7 +95,6 @@ namespace UnityEngine
         {
             return Numerics.Vector3.Transform(point, rotation.value);
         }
-
     }
 
     public struct Matrix4x4
