@@ -667,8 +667,7 @@ public class UVFreeDemoController : MonoBehaviour
             camTransform.position = pos;
             // Looking along -pos aims the camera back at the origin from wherever the orbit places
             // it.
-            Quaternion newRotation = Quaternion.LookRotation(-pos);
-            camTransform.rotation = newRotation;
+            camTransform.rotation = Quaternion.LookRotation(-pos);
         }
         else
         {
